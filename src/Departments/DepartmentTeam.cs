@@ -1,0 +1,8 @@
+using System;
+using Volo.Abp.Domain.Entities;
+
+namespace Zalvotia.Ics.OrganizationUnit.Departments;
+
+public class DepartmentTeam : AggregateRoot<Guid>
+{
+}

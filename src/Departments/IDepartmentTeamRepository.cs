@@ -1,0 +1,8 @@
+using System;
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.OrganizationUnit.Departments;
+
+public interface IDepartmentTeamRepository : IRepository<DepartmentTeam, Guid>
+{
+}

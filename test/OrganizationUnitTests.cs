@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Volo.Abp;
+using Volo.Abp.Domain.Entities;
+using Volo.Abp.Domain.Repositories;
+using Volo.Abp.MultiTenancy;
+using Xunit;
+using Zalvotia.Ics.OrganizationUnit.Departments;
+using Zalvotia.Ics.OrganizationUnit.Employees;
+using Zalvotia.Ics.OrganizationUnit.EntityFrameworkCore;
+using Zalvotia.Ics.OrganizationUnit.Example;
+using Zalvotia.Ics.OrganizationUnit.Vehicles;
+
+namespace Zalvotia.Ics.OrganizationUnit.Tests;
+
+/// <summary>
+/// Starts the example's module on the example's settings, each test on a database of its own.
+/// </summary>
+public class OrganizationUnitTests
+{
+    private readonly string _database = NewDatabase();
+
+    private static string NewDatabase() => $"Data Source={Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db")}";
+
+    private IAbpApplicationWithInternalServiceProvider Start(string? organizationUnitConnectionString = null)
+    {
+        var application = AbpApplicationFactory.Create<OrganizationUnitExampleModule>(options =>
+            options.Services.ReplaceConfiguration(ConfigurationHelper.BuildConfiguration(
+                new AbpConfigurationBuilderOptions { BasePath = AppContext.BaseDirectory },
+                builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
+                {
+                    ["ConnectionStrings:Default"] = _database,
+                    ["ConnectionStrings:OrganizationUnit"] = organizationUnitConnectionString
+                }))));
+        application.Initialize();
+        return application;
+    }
+
+    private static async Task<long> InsertEmployeeAsync(IAbpApplication application, Guid? tenantId, string name, string code)
+    {
+        using var scope = application.ServiceProvider.CreateScope();
+        using (scope.ServiceProvider.GetRequiredService<ICurrentTenant>().Change(tenantId))
+        {
+            var employees = scope.ServiceProvider.GetRequiredService<IEmployeeRepository>();
+            return (await employees.InsertAsync(new Employee { TenantId = tenantId, Name = name, Code = code })).AutoId;
+        }
+    }
+
+    private static async Task AssertKeptAsync<TRepository, TRepositoryClass, TEntity>(IAbpApplication application, TEntity entity)
+        where TRepository : IRepository<TEntity, Guid>
+        where TEntity : AggregateRoot<Guid>
+    {
+        using (var scope = application.ServiceProvider.CreateScope())
+        {
+            var repository = scope.ServiceProvider.GetRequiredService<TRepository>();
+            Assert.IsType<TRepositoryClass>(repository);
+            await repository.InsertAsync(entity);
+        }
+        using (var scope = application.ServiceProvider.CreateScope())
+        {
+            var repository = scope.ServiceProvider.GetRequiredService<TRepository>();
+            Assert.Single((await repository.WithDetailsAsync()).Where(x => x.Id == entity.Id));
+        }
+    }
+
+    [Fact]
+    public async Task EachRepositoryResolvesToTheModuleClassAndKeepsARecord()
+    {
+        using var application = Start();
+        await AssertKeptAsync<IEmployeeRepository, EmployeeRepository, Employee>(application, new Employee { Name = "Ann", Code = "E1" });
+        await AssertKeptAsync<IVehicleRepository, VehicleRepository, Vehicle>(application, new Vehicle());
+        await AssertKeptAsync<IEmployeeTypeRepository, EmployeeTypeRepository, EmployeeType>(application, new EmployeeType());
+        await AssertKeptAsync<IDepartmentRepository, DepartmentRepository, Department>(application, new Department());
+        await AssertKeptAsync<IDepartmentTeamRepository, DepartmentTeamRepository, DepartmentTeam>(application, new DepartmentTeam());
+    }
+
+    [Fact]
+    public void OrganizationUnitConnectionStringIsUsedOverDefault()
+    {
+        var organizationUnitDatabase = NewDatabase();
+        using var application = Start(organizationUnitDatabase);
+        using var scope = application.ServiceProvider.CreateScope();
+        var dbContext = scope.ServiceProvider.GetRequiredService<OrganizationUnitDbContext>();
+        Assert.Equal(organizationUnitDatabase, dbContext.Database.GetConnectionString());
+    }
+
+    [Fact]
+    public async Task EmployeesOfAllTenantsDrawFromOneSequence()
+    {
+        var tenantA = Guid.NewGuid();
+        using var application = Start();
+        Assert.Equal(1, await InsertEmployeeAsync(application, tenantA, "Ann", "A1"));
+        Assert.Equal(2, await InsertEmployeeAsync(application, Guid.NewGuid(), "Bob", "B1"));
+        Assert.Equal(3, await InsertEmployeeAsync(application, null, "Hal", "H1"));
+        Assert.Equal(4, await InsertEmployeeAsync(application, tenantA, "Amy", "A2"));
+    }
+
+    [Fact]
+    public async Task NumberingGoesOnFromTheHighestAutoIdOfAllTenantsOnceTheCacheIsEmpty()
+    {
+        using (var first = Start())
+        {
+            await InsertEmployeeAsync(first, Guid.NewGuid(), "Ann", "A1");
+            await InsertEmployeeAsync(first, Guid.NewGuid(), "Bob", "B1");
+        }
+        using var second = Start();
+        Assert.Equal(3, await InsertEmployeeAsync(second, null, "Hal", "H1"));
+    }
+
+    [Fact]
+    public async Task EmployeesAreFoundByCodeAutoIdAndName()
+    {
+        var tenantId = Guid.NewGuid();
+        using var application = Start();
+        await InsertEmployeeAsync(application, tenantId, "Ann", "E1");
+        await InsertEmployeeAsync(application, null, "Hal", "E1");
+
+        using var scope = application.ServiceProvider.CreateScope();
+        var employees = scope.ServiceProvider.GetRequiredService<IEmployeeRepository>();
+        Assert.Equal("Hal", (await employees.GetAsync(null, "E1")).Name);
+        using (scope.ServiceProvider.GetRequiredService<ICurrentTenant>().Change(tenantId))
+        {
+            Assert.Equal("Ann", (await employees.GetAsync(tenantId, "E1")).Name);
+            Assert.Null(await employees.GetAsync(tenantId, "E2"));
+            Assert.Equal("Ann", (await employees.GetAsync(1L)).Name);
+            Assert.Null(await employees.GetAsync(9L));
+            Assert.Equal("E1", (await employees.GetByNameAsync("Ann")).Code);
+            Assert.Null(await employees.GetByNameAsync("Nobody"));
+        }
+    }
+}
