@@ -24,6 +24,9 @@ namespace Zalvotia.Ics.OrganizationUnit.Tests;
 /// </summary>
 public class OrganizationUnitTests
 {
+    private static readonly Type[] Entities = { typeof(Employee), typeof(Vehicle), typeof(EmployeeType), typeof(Department), typeof(DepartmentTeam) };
+    private static readonly string[] Tables = { "Employees", "Vehicles", "EmployeeTypes", "Departments", "DepartmentTeams" };
+
     private readonly string _database = NewDatabase();
 
     private static string NewDatabase() => $"Data Source={Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db")}";
@@ -133,5 +136,30 @@ public class OrganizationUnitTests
             Assert.Equal("E1", (await employees.GetByNameAsync("Ann")).Code);
             Assert.Null(await employees.GetByNameAsync("Nobody"));
         }
+    }
+
+    [Fact]
+    public void DefaultMappingNamesTheTablesAndIndexesEmployee()
+    {
+        using var application = Start();
+        using var scope = application.ServiceProvider.CreateScope();
+        var model = scope.ServiceProvider.GetRequiredService<OrganizationUnitDbContext>().Model;
+        Assert.Equal(Tables.Select(t => "OrganizationUnit" + t), Entities.Select(e => model.FindEntityType(e)!.GetTableName()));
+        Assert.Equal(
+            new[] { "TenantId", "IsDeleted", "Name", "Code", "IdCard", "Phone", "DepartmentId", "TypeId" }.Order(),
+            model.FindEntityType(typeof(Employee))!.GetIndexes().Select(i => i.Properties.Single().Name).Order());
+    }
+
+    [Fact]
+    public void CallbackPrefixAndSchemaReachEveryTable()
+    {
+        var builder = new ModelBuilder();
+        builder.ConfigureOrganizationUnit(options =>
+        {
+            options.TablePrefix = "Ou";
+            options.Schema = "hr";
+        });
+        Assert.Equal(Tables.Select(t => "Ou" + t), Entities.Select(e => builder.Model.FindEntityType(e)!.GetTableName()));
+        Assert.All(Entities, e => Assert.Equal("hr", builder.Model.FindEntityType(e)!.GetSchema()));
     }
 }

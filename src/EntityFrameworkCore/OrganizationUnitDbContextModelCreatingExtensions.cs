@@ -82,9 +82,7 @@ public static class OrganizationUnitDbContextModelCreatingExtensions
 
         builder.Entity<DepartmentTeam>(b =>
         {
-            // This table takes its prefix and schema straight from DbProperties, so values set
-            // through optionsAction do not reach it.
-            b.ToTable(OrganizationUnitDbProperties.DbTablePrefix + "DepartmentTeams", OrganizationUnitDbProperties.DbSchema);
+            b.ToTable(options.TablePrefix + "DepartmentTeams", options.Schema);
 
             b.ConfigureByConvention();
         });
