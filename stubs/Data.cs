@@ -29,13 +29,13 @@ public interface IDataFilter
 /// </summary>
 public class DataFilter : IDataFilter, ISingletonDependency
 {
-    private readonly AsyncLocal<ImmutableHashSet<Type>> _disabled = new();
+    private readonly AsyncLocal<ImmutableHashSet<Type>?> _disabled = new();
 
     public IDisposable Disable<TFilter>() where TFilter : class
     {
         var previous = _disabled.Value;
         _disabled.Value = (previous ?? ImmutableHashSet<Type>.Empty).Add(typeof(TFilter));
-        return new DisposeAction(() => _disabled.Value = previous!);
+        return new DisposeAction(() => _disabled.Value = previous);
     }
 
     public bool IsEnabled<TFilter>() where TFilter : class
