@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Volo.Abp;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Repositories;
@@ -40,9 +44,26 @@ public class OrganizationUnitTests
                 {
                     ["ConnectionStrings:Default"] = _database,
                     ["ConnectionStrings:OrganizationUnit"] = organizationUnitConnectionString
-                }))));
+                }))).AddSingleton<IDistributedCache, RemoteCache>());
         application.Initialize();
         return application;
+    }
+
+    /// <summary>
+    /// Answers reads after a round trip, as a cache server does, so that calls made at once overlap.
+    /// </summary>
+    private class RemoteCache : MemoryDistributedCache, IDistributedCache
+    {
+        public RemoteCache() : base(Options.Create(new MemoryDistributedCacheOptions()))
+        {
+        }
+
+        async Task<byte[]?> IDistributedCache.GetAsync(string key, CancellationToken token)
+        {
+            var value = await GetAsync(key, token);
+            await Task.Delay(10, token);
+            return value;
+        }
     }
 
     private static async Task<long> InsertEmployeeAsync(IAbpApplication application, Guid? tenantId, string name, string code)
@@ -102,6 +123,10 @@ public class OrganizationUnitTests
         Assert.Equal(2, await InsertEmployeeAsync(application, Guid.NewGuid(), "Bob", "B1"));
         Assert.Equal(3, await InsertEmployeeAsync(application, null, "Hal", "H1"));
         Assert.Equal(4, await InsertEmployeeAsync(application, tenantA, "Amy", "A2"));
+
+        // Inserts that run at once, as separate requests do, still draw distinct numbers.
+        var concurrent = await Task.WhenAll(Enumerable.Range(0, 4).Select(i => InsertEmployeeAsync(application, null, "Con", $"C{i}")));
+        Assert.Equal(new long[] { 5, 6, 7, 8 }, concurrent.Order());
     }
 
     [Fact]

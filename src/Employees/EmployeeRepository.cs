@@ -19,6 +19,7 @@ namespace Zalvotia.Ics.OrganizationUnit.Employees
     /// </summary>
     public class EmployeeRepository : EfCoreRepository<IOrganizationUnitDbContext, Employee, Guid>, IEmployeeRepository
     {
+        private static readonly SemaphoreSlim AutoIdLock = new(1, 1);
         private readonly IDistributedCache<EmployeeLastAutoIdCto> _lastAutoIdCache;
         public EmployeeRepository(
             IDbContextProvider<IOrganizationUnitDbContext> dbContextProvider,
@@ -42,49 +43,58 @@ namespace Zalvotia.Ics.OrganizationUnit.Employees
         public virtual async Task<long> NewAutoIdAsync()
         {
             const string cacheKey = "Max";
-            long autoId = 0;
-            
-            // The cache key is read with no tenant so every tenant sees the same "Max" entry;
-            // without this each tenant would keep its own counter.
-            using(CurrentTenant.Change(null))
+            // One number is given at a time, so inserts that run at once don't read the same last number.
+            await AutoIdLock.WaitAsync();
+            try
             {
-                EmployeeLastAutoIdCto autoIdCto = await _lastAutoIdCache.GetAsync(cacheKey);
+                long autoId = 0;
+            
+                // The cache key is read with no tenant so every tenant sees the same "Max" entry;
+                // without this each tenant would keep its own counter.
+                using(CurrentTenant.Change(null))
+                {
+                    EmployeeLastAutoIdCto autoIdCto = await _lastAutoIdCache.GetAsync(cacheKey);
                 
-                if (autoIdCto != null)
-                {
-                    autoId = autoIdCto.AutoId;
-                }
-            }
-
-            // Zero means the cache was empty or expired, so the highest stored number is taken
-            // instead; an empty table gives 0 and the first number issued is 1.
-            if (autoId == 0)
-            {
-                // The tenant filter is lifted so the maximum covers every tenant's records,
-                // matching the cross-tenant cache entry.
-                using(DataFilter.Disable<IMultiTenant>())
-                {
-                    IQueryable<Employee> query = await GetQueryableAsync();
-                    autoId = await AsyncExecuter.MaxAsync(query.Select(x => (long?)x.AutoId)) ?? 0;
-                }
-            }
-
-            autoId++;
-
-            // Written back under no tenant for the same reason as the read, and kept for one day;
-            // a cached 41 yields 42 and stores 42.
-            using(CurrentTenant.Change(null))
-            {
-                await _lastAutoIdCache.SetAsync(
-                    cacheKey,
-                    new EmployeeLastAutoIdCto {AutoId = autoId},
-                    new DistributedCacheEntryOptions
+                    if (autoIdCto != null)
                     {
-                        AbsoluteExpirationRelativeToNow = TimeSpan.FromDays(1)
-                    });
-            }
+                        autoId = autoIdCto.AutoId;
+                    }
+                }
+
+                // Zero means the cache was empty or expired, so the highest stored number is taken
+                // instead; an empty table gives 0 and the first number issued is 1.
+                if (autoId == 0)
+                {
+                    // The tenant filter is lifted so the maximum covers every tenant's records,
+                    // matching the cross-tenant cache entry.
+                    using(DataFilter.Disable<IMultiTenant>())
+                    {
+                        IQueryable<Employee> query = await GetQueryableAsync();
+                        autoId = await AsyncExecuter.MaxAsync(query.Select(x => (long?)x.AutoId)) ?? 0;
+                    }
+                }
+
+                autoId++;
+
+                // Written back under no tenant for the same reason as the read, and kept for one day;
+                // a cached 41 yields 42 and stores 42.
+                using(CurrentTenant.Change(null))
+                {
+                    await _lastAutoIdCache.SetAsync(
+                        cacheKey,
+                        new EmployeeLastAutoIdCto {AutoId = autoId},
+                        new DistributedCacheEntryOptions
+                        {
+                            AbsoluteExpirationRelativeToNow = TimeSpan.FromDays(1)
+                        });
+                }
             
-            return autoId;
+                return autoId;
+            }
+            finally
+            {
+                AutoIdLock.Release();
+            }
         }
 
         public async Task<Employee> GetAsync(Guid? tenantId, string code)
