@@ -1,5 +1,6 @@
 using Zalvotia.Ics.OrganizationUnit.Departments;
 using Zalvotia.Ics.OrganizationUnit.Employees;
+using Zalvotia.Ics.OrganizationUnit.Vehicles;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.Data;
 using Volo.Abp.DependencyInjection;
@@ -17,7 +18,7 @@ public class OrganizationUnitDbContext :
     IOrganizationUnitDbContext
 {
     public DbSet<Employee> Employees { get; set; }
-    public DbSet<Zalvotia.Ics.OrganizationUnit.Vehicles.Vehicle> Vehicles { get; set; }
+    public DbSet<Vehicle> Vehicles { get; set; }
     public DbSet<EmployeeType> EmployeeTypes { get; set; }
     public DbSet<Department> Departments { get; set; }
     public DbSet<DepartmentTeam> DepartmentTeams { get; set; }

@@ -52,7 +52,7 @@ public static class OrganizationUnitDbContextModelCreatingExtensions
             b.HasIndex(x => x.TypeId);
         });
 
-        builder.Entity<Zalvotia.Ics.OrganizationUnit.Vehicles.Vehicle>(b =>
+        builder.Entity<Vehicle>(b =>
         {
             b.ToTable(options.TablePrefix + "Vehicles", options.Schema);
             b.ConfigureByConvention();

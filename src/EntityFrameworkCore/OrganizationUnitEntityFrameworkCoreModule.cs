@@ -28,7 +28,7 @@ public class OrganizationUnitEntityFrameworkCoreModule : AbpModule
             // Replaces the default repository for each entity with its custom class, so injecting
             // the entity's repository interface resolves to these types.
             options.AddRepository<Employee, EmployeeRepository>();
-            options.AddRepository<Zalvotia.Ics.OrganizationUnit.Vehicles.Vehicle, Zalvotia.Ics.OrganizationUnit.Vehicles.VehicleRepository>();
+            options.AddRepository<Vehicle, VehicleRepository>();
             options.AddRepository<EmployeeType, EmployeeTypeRepository>();
             options.AddRepository<Department, DepartmentRepository>();
             options.AddRepository<DepartmentTeam, DepartmentTeamRepository>();
