@@ -24,7 +24,6 @@ namespace Zalvotia.Ics.OrganizationUnit.Departments
         public DepartmentTeamRepository(IDbContextProvider<IOrganizationUnitDbContext> dbContextProvider) : base(dbContextProvider)
         {
         }
-        #pragma warning disable 1998 
         /// <summary>
         /// Routes detail queries through IncludeDetails, so adding includes there changes every
         /// detailed team lookup.
@@ -33,6 +32,5 @@ namespace Zalvotia.Ics.OrganizationUnit.Departments
         {
             return (await GetQueryableAsync()).IncludeDetails();
         }
-        #pragma warning restore 1998
     }
 }
