@@ -108,17 +108,13 @@ namespace Zalvotia.Ics.OrganizationUnit.Employees
         public async Task<Employee> GetAsync(long autoId)
         {
             var query = await GetQueryableAsync();
-            var item = await AsyncExecuter.FirstOrDefaultAsync(query.Where(x => x.AutoId == autoId));
-
-            return item;
+            return await AsyncExecuter.FirstOrDefaultAsync(query.Where(x => x.AutoId == autoId));
         }
 
         public async Task<Employee> GetByNameAsync(string name)
         {
             var query = await GetQueryableAsync();
-            var item = await AsyncExecuter.FirstOrDefaultAsync(query.Where(x => x.Name == name));
-
-            return item;
+            return await AsyncExecuter.FirstOrDefaultAsync(query.Where(x => x.Name == name));
         }
     }
 }
