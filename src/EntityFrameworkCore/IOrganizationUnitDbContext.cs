@@ -12,7 +12,7 @@ namespace Zalvotia.Ics.OrganizationUnit.EntityFrameworkCore
     /// ABP resolves this context's connection from the "OrganizationUnit" connection string,
     /// falling back to the default one when that name is not configured.
     /// </summary>
-    [ConnectionStringName("OrganizationUnit")]
+    [ConnectionStringName(OrganizationUnitDbProperties.ConnectionStringName)]
     public interface IOrganizationUnitDbContext : IEfCoreDbContext
     {
         /// <summary>
